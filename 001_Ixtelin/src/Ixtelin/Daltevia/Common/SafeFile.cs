@@ -1,0 +1,51 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+using SmartAssembly.Delegates;
+using SmartAssembly.HouseOfCards;
+
+namespace Ixtelin.Daltevia.Common
+{
+    /// <summary>
+    /// Each write goes to a sibling file first, so the target is only replaced after the new
+    /// content is fully written; a failed write leaves the old file untouched.
+    /// </summary>
+    public static class SafeFile
+    {
+        [NonSerialized]
+        internal static GetString getString;
+
+        static SafeFile()
+        {
+            Strings.CreateGetStringDelegate(typeof(SafeFile));
+        }
+
+        public static void WriteAllText(string filename, string text)
+        {
+            var filename2 = filename + getString(0x13d8);
+            File.WriteAllText(filename2, text);
+            // Delete comes before Move because File.Move throws if the destination exists; between
+            // these two calls no file exists under the target name.
+            File.Delete(filename);
+            File.Move(filename2, filename);
+        }
+
+        public static void WriteAllBytes(string filename, byte[] bytes)
+        {
+            var filename2 = filename + getString(0x13d8);
+            File.WriteAllBytes(filename2, bytes);
+            File.Delete(filename);
+            File.Move(filename2, filename);
+        }
+
+        public static void WriteAllLines(string filename, IEnumerable<string> lines)
+        {
+            var filename2 = filename + getString(0x13d8);
+            File.WriteAllLines(filename2, lines);
+            File.Delete(filename);
+            File.Move(filename2, filename);
+        }
+
+    }
+}
