@@ -18,7 +18,7 @@ namespace Ixtelin.Daltevia.Common
 
         static SafeFile()
         {
-            Strings.CreateGetStringDelegate(typeof(SafeFile));
+            SmartAssembly.HouseOfCards.Strings.CreateGetStringDelegate(typeof(SafeFile));
         }
 
         public static void WriteAllText(string filename, string text)
