@@ -119,13 +119,13 @@ namespace Ixtelin.Daltevia.Common
             {
                 case RzDialogType.RzOKDialog:
                     {
-                        msgbox.AddOKButton(buttonYes);
+                        msgbox.AddOKButton(buttonYes ?? "OK");
                     }
                     break;
 
                 case RzDialogType.RzYESNODialog:
                     {
-                        msgbox.AddYesNoButtons(buttonYes, buttonNo);
+                        msgbox.AddYesNoButtons(buttonYes ?? "Yes", buttonNo ?? "No");
                     }
                     break;
             }
@@ -158,18 +158,14 @@ namespace Ixtelin.Daltevia.Common
         /////////////////////////////////////////////////////////////////////////////////////////
         private void Initialize(string msg, bool sizeable, bool scroller)
         {
+            InitializeComponent();
+
             FormStyle = RzUtilWin.CoreFormStyle.Borderless;
             IsCaptionVisible = false;
             IsSizeable = sizeable;
             // The gripper appears only when the window can be resized.
             IsGripperVisible = IsSizeable;
             StartPosition = FormStartPosition.CenterScreen;
-
-            this.Activated += new EventHandler(RzMessageBox_Activated);
-            this.Deactivate +=  new EventHandler(RzMessageBox_Deactivate);
-            this.Load +=  new EventHandler(RzMessageBox_Load);
-            this.Validating += new System.ComponentModel.CancelEventHandler(RzMessageBox_Validating);
-            this.Validated +=  new EventHandler(RzMessageBox_Validated);
 
             // CodeBase is a URI, and LocalPath turns it into the file path that icon extraction
             // needs.
