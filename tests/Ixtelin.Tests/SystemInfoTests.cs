@@ -1,3 +1,5 @@
+using System;
+
 using Microsoft.Win32;
 
 using Ixtelin.Daltevia.Common;
@@ -44,6 +46,23 @@ namespace Ixtelin.Tests
 
             WriteBios("Lenovo", "Lilith X51", "ABCDEFGHIJKLMNOPQRSTUVWXY");
             Assert.Equal("ABCDEFGHI", new SystemInfo().SKUNumber);
+        }
+
+        [Fact]
+        public void MachineIDReadsTheVolumeSerialAndTheBuild()
+        {
+            Environment.SetEnvironmentVariable("ProgramFiles", @"C:\Program Files");
+            Environment.SetEnvironmentVariable("ProgramFiles(x86)", @"C:\Program Files (x86)");
+            using (RegistryKey key = Registry.LocalMachine.CreateSubKey(@"SOFTWARE\Microsoft\Windows NT\CurrentVersion"))
+            {
+                key.SetValue("BuildLabEx", "19041.1.amd64fre.vb_release.191206-1406");
+            }
+
+            MachineID id = SystemInfo.GetMachineID();
+
+            Assert.NotEqual(string.Empty, id.VolumeSerialNumber);
+            Assert.NotEqual("0", id.VolumeSerialNumber);
+            Assert.Equal("19041.1.amd64fre.vb_release.191206-1406", id.SystemOSId);
         }
     }
 }
