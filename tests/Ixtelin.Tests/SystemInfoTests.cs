@@ -7,8 +7,13 @@ using Xunit;
 
 namespace Ixtelin.Tests
 {
-    public class SystemInfoTests
+    public class SystemInfoTests : IDisposable
     {
+        public void Dispose()
+        {
+            Registry.LocalMachine.DeleteSubKeyTree(COPConstants.REG_SYSTEM_ROOT_KEY_PATH, false);
+        }
+
         private static void WriteBios(string manufacturer, string model, string sku)
         {
             using (RegistryKey key = Registry.LocalMachine.CreateSubKey(COPConstants.REG_SYSTEM_ROOT_KEY_PATH))
