@@ -74,20 +74,18 @@ namespace Ixtelin.Tests
         public void BoxesShowTheirLabelsInTheDesignedSize()
         {
             string[] labels = null;
-            WhenOpen(box =>
+            Action<RzMessageBox> readLabels = box =>
             {
                 labels = box.Controls.OfType<ButtonExImageB>().Select(button => button.Text).ToArray();
                 box.Cancel();
-            });
+            };
+
+            WhenOpen(readLabels);
             RzMessageBox.ShowYESNO("Keep?");
             Assert.Equal(new[] { "No", "Yes" }, labels);
             Assert.Equal(new System.Drawing.Size(379, 322), _answered.ClientSize);
 
-            WhenOpen(box =>
-            {
-                labels = box.Controls.OfType<ButtonExImageB>().Select(button => button.Text).ToArray();
-                box.Cancel();
-            });
+            WhenOpen(readLabels);
             RzMessageBox.ShowButtons("A long text", "Install", "Later");
             Assert.Equal(new[] { "Later", "Install" }, labels);
         }
