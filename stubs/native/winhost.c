@@ -83,7 +83,8 @@ static CREDENTIALW *copy_credential(const CREDENTIALW *src)
     *copy = *src;
     copy->TargetName = place(&next, src->TargetName, wide_size(src->TargetName));
     copy->Comment = place(&next, src->Comment, wide_size(src->Comment));
-    copy->CredentialBlob = place(&next, src->CredentialBlob, src->CredentialBlobSize);
+    /* As on Windows, an empty secret is read back with a null blob pointer. */
+    copy->CredentialBlob = src->CredentialBlobSize ? place(&next, src->CredentialBlob, src->CredentialBlobSize) : NULL;
     copy->TargetAlias = place(&next, src->TargetAlias, wide_size(src->TargetAlias));
     copy->UserName = place(&next, src->UserName, wide_size(src->UserName));
     copy->AttributeCount = 0;

@@ -119,7 +119,8 @@ namespace Ixtelin.Daltevia.Common {
 					CredManUtils.NativeCredential nativeCredential = (CredManUtils.NativeCredential)Marshal.PtrToStructure(base.handle, typeof(CredManUtils.NativeCredential));
 					CredManUtils.Credential result = new CredManUtils.Credential {
 						CredentialBlobSize = nativeCredential.CredentialBlobSize,
-						CredentialBlob = Marshal.PtrToStringUni(nativeCredential.CredentialBlob, (int)nativeCredential.CredentialBlobSize / 2),
+						// An empty secret comes back with a null blob pointer.
+						CredentialBlob = nativeCredential.CredentialBlob == IntPtr.Zero ? string.Empty : Marshal.PtrToStringUni(nativeCredential.CredentialBlob, (int)nativeCredential.CredentialBlobSize / 2),
 						UserName = Marshal.PtrToStringUni(nativeCredential.UserName),
 						TargetName = Marshal.PtrToStringUni(nativeCredential.TargetName),
 						TargetAlias = Marshal.PtrToStringUni(nativeCredential.TargetAlias),

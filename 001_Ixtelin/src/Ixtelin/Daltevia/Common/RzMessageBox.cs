@@ -135,6 +135,7 @@ namespace Ixtelin.Daltevia.Common
 
             // OK, No, Cancel and None all collapse to false here.
             bool ok = (DialogResult.Yes == result);
+            msgbox.Dispose(); // a modal form is not disposed when it closes
             msgbox = null; // let our dialog go
 
             return ok;

@@ -172,6 +172,8 @@ namespace Ixtelin.Daltevia.Common
                 {
                     this.__thisMachine.SKUNumber = (key.GetValue(COPConstants.REG_SKU_VALUE_KEY)) as string;
                 }
+
+                key.Close();
             }
 
             // If any of Manufacturer, Model, or SKUNumber are null,
@@ -351,10 +353,11 @@ namespace Ixtelin.Daltevia.Common
         {
             // The 64-bit view stops a 32-bit process from being redirected to another key. A
             // missing key throws here, and a missing value returns null.
-            return (string)
-                    RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64)
-                               .OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion")
-                               .GetValue("BuildLabEx");
+            using (RegistryKey baseKey = RegistryKey.OpenBaseKey(RegistryHive.LocalMachine, RegistryView.Registry64))
+            using (RegistryKey subKey = baseKey.OpenSubKey("SOFTWARE\\Microsoft\\Windows NT\\CurrentVersion"))
+            {
+                return (string)subKey.GetValue("BuildLabEx");
+            }
         }
 
         //
