@@ -28,14 +28,7 @@ namespace Ixtelin.Example
             BasicConfigurator.Configure();
 
             SystemInfo info = SystemInfo.Instance;
-            Console.WriteLine("OSName: {0}", info.OSName);
-            Console.WriteLine("OSVersion: {0}", info.OSVersion);
-            Console.WriteLine("Locale: {0}", info.Locale);
-            Console.WriteLine("Architecture: {0}", info.Architecture);
-            Console.WriteLine("Manufacturer: {0}", info.Manufacturer);
-            Console.WriteLine("Model: {0}", info.Model);
-            Console.WriteLine("SKUNumber: {0}", info.SKUNumber);
-            Console.WriteLine("SystemSN: {0}", info.SystemSN);
+            // The <Platform> element holds every SystemInfo fact.
             Console.WriteLine(info.ToCOPPlatform());
 
             MachineID machine = SystemInfo.GetMachineID();
