@@ -5,7 +5,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.InteropServices.ComTypes;
 using System.Text;
 using Microsoft.Win32.SafeHandles;
-using Ixtelin.Daltevia.Common;
 using SmartAssembly.Delegates;
 using SmartAssembly.HouseOfCards;
 
@@ -36,7 +35,7 @@ namespace Ixtelin.Daltevia.Common {
 		private struct Credential {
 			public uint Flags;
 
-			public CredManUtils.CRED_TYPE Type;
+			public CRED_TYPE Type;
 
 			public string TargetName;
 
@@ -48,7 +47,7 @@ namespace Ixtelin.Daltevia.Common {
 
 			public string CredentialBlob;
 
-			public CredManUtils.Persistance Persist;
+			public Persistance Persist;
 
 			public uint AttributeCount;
 
@@ -63,7 +62,7 @@ namespace Ixtelin.Daltevia.Common {
 		private struct NativeCredential {
 			public uint Flags;
 
-			public CredManUtils.CRED_TYPE Type;
+			public CRED_TYPE Type;
 
 			public IntPtr TargetName;
 
@@ -89,20 +88,19 @@ namespace Ixtelin.Daltevia.Common {
 			/// Type, Persist and UserName are fixed here regardless of what the caller set; the
 			/// three string pointers are CoTaskMem allocations the caller must free.
 			/// </summary>
-			internal static CredManUtils.NativeCredential GetNativeCredential(CredManUtils.Credential cred) {
-				CredManUtils.NativeCredential result = new CredManUtils.NativeCredential {
+			internal static NativeCredential GetNativeCredential(Credential cred) {
+				return new NativeCredential {
 					AttributeCount = 0u,
 					Attributes = IntPtr.Zero,
 					Comment = IntPtr.Zero,
 					TargetAlias = IntPtr.Zero,
-					Type = CredManUtils.CRED_TYPE.GENERIC,
-					Persist = 1u,
+					Type = CRED_TYPE.GENERIC,
+					Persist = (uint)Persistance.CRED_PERSIST_SESSION,
 					CredentialBlobSize = cred.CredentialBlobSize,
 					TargetName = Marshal.StringToCoTaskMemUni(cred.TargetName),
 					CredentialBlob = Marshal.StringToCoTaskMemUni(cred.CredentialBlob),
 					UserName = Marshal.StringToCoTaskMemUni(Environment.UserName)
 				};
-				return result;
 			}
 		}
 
@@ -111,13 +109,13 @@ namespace Ixtelin.Daltevia.Common {
 			internal static GetString _getString;
 
 			internal CriticalCredentialHandle(IntPtr preexistingHandle) {
-				base.SetHandle(preexistingHandle);
+				SetHandle(preexistingHandle);
 			}
 
-			internal CredManUtils.Credential GetCredential() {
-				if (!base.IsInvalid) {
-					CredManUtils.NativeCredential nativeCredential = (CredManUtils.NativeCredential)Marshal.PtrToStructure(base.handle, typeof(CredManUtils.NativeCredential));
-					CredManUtils.Credential result = new CredManUtils.Credential {
+			internal Credential GetCredential() {
+				if (!IsInvalid) {
+					NativeCredential nativeCredential = (NativeCredential)Marshal.PtrToStructure(handle, typeof(NativeCredential));
+					return new Credential {
 						CredentialBlobSize = nativeCredential.CredentialBlobSize,
 						// An empty secret comes back with a null blob pointer.
 						CredentialBlob = nativeCredential.CredentialBlob == IntPtr.Zero ? string.Empty : Marshal.PtrToStringUni(nativeCredential.CredentialBlob, (int)nativeCredential.CredentialBlobSize / 2),
@@ -126,75 +124,64 @@ namespace Ixtelin.Daltevia.Common {
 						TargetAlias = Marshal.PtrToStringUni(nativeCredential.TargetAlias),
 						Type = nativeCredential.Type,
 						Flags = nativeCredential.Flags,
-						Persist = (CredManUtils.Persistance)nativeCredential.Persist
+						Persist = (Persistance)nativeCredential.Persist
 					};
-					return result;
 				}
 				// Reached only when CredRead returned a zero or -1 pointer.
-				throw new InvalidOperationException(CredManUtils.CriticalCredentialHandle._getString.Invoke(1220));
+				throw new InvalidOperationException(_getString(1220));
 			}
 
 			protected override bool ReleaseHandle() {
-				bool result;
 				// The invalid check keeps CredFree from running twice or on a null pointer.
-				if (!base.IsInvalid) {
-					CredManUtils.CredFree(base.handle);
-					base.SetHandleAsInvalid();
-					result = true;
-				} else {
-					result = false;
+				if (!IsInvalid) {
+					CredFree(handle);
+					SetHandleAsInvalid();
+					return true;
 				}
-				return result;
+				return false;
 			}
 
 			static CriticalCredentialHandle() {
-				SmartAssembly.HouseOfCards.Strings.CreateGetStringDelegate(typeof(CredManUtils.CriticalCredentialHandle));
+				SmartAssembly.HouseOfCards.Strings.CreateGetStringDelegate(typeof(CriticalCredentialHandle));
 			}
 		}
 
 		[DllImport("advapi32.dll", EntryPoint = "CredReadW", CharSet = CharSet.Unicode, SetLastError = true)]
-		private static extern bool CredRead(string target, CredManUtils.CRED_TYPE type, int reservedFlag, out IntPtr CredentialPtr);
+		private static extern bool CredRead(string target, CRED_TYPE type, int reservedFlag, out IntPtr CredentialPtr);
 
 		[DllImport("Advapi32.dll", EntryPoint = "CredWriteW", CharSet = CharSet.Unicode, SetLastError = true)]
-		private static extern bool CredWrite([In] ref CredManUtils.NativeCredential userCredential, [In] uint flags);
+		private static extern bool CredWrite([In] ref NativeCredential userCredential, [In] uint flags);
 
 		[DllImport("Advapi32.dll", EntryPoint = "CredFree", SetLastError = true)]
 		private static extern bool CredFree([In] IntPtr cred);
 
 		public static int WriteCred(string key, string secret) {
 			if (string.IsNullOrEmpty(key)) {
-				throw new ArgumentNullException(CredManUtils._getString.Invoke(1077));
+				throw new ArgumentNullException(_getString(1077));
 			}
 			if (secret == null) {
-				throw new ArgumentNullException(CredManUtils._getString.Invoke(1086));
+				throw new ArgumentNullException(_getString(1086));
 			}
 			// An empty secret passes and is stored with a zero blob size.
 			byte[] bytes = Encoding.Unicode.GetBytes(secret);
 			// The blob limit is in UTF-16 bytes, so at most 256 characters are accepted.
 			if (bytes.Length > 512) {
-				throw new ArgumentOutOfRangeException(CredManUtils._getString.Invoke(1095));
+				throw new ArgumentOutOfRangeException(_getString(1095));
 			}
-			CredManUtils.NativeCredential nativeCredential = CredManUtils.NativeCredential.GetNativeCredential(new CredManUtils.Credential {
+			NativeCredential nativeCredential = NativeCredential.GetNativeCredential(new Credential {
 				TargetName = key,
 				CredentialBlob = secret,
-				CredentialBlobSize = (uint)Encoding.Unicode.GetBytes(secret).Length,
+				CredentialBlobSize = (uint)bytes.Length,
 				AttributeCount = 0u,
 				Attributes = IntPtr.Zero,
 				Comment = null,
 				TargetAlias = null,
-				Type = CredManUtils.CRED_TYPE.GENERIC,
-				Persist = CredManUtils.Persistance.CRED_PERSIST_SESSION
+				Type = CRED_TYPE.GENERIC,
+				Persist = Persistance.CRED_PERSIST_SESSION
 			});
 			// Returns 0 on success, otherwise the Win32 error code; failures are not thrown or
 			// logged.
-			bool flag = CredManUtils.CredWrite(ref nativeCredential, 0u);
-			int result;
-			if (flag) {
-				result = 0;
-			} else {
-				int lastWin32Error = Marshal.GetLastWin32Error();
-				result = lastWin32Error;
-			}
+			int result = CredWrite(ref nativeCredential, 0u) ? 0 : Marshal.GetLastWin32Error();
 			// Freed after the call whether or not it succeeded, since CredWrite only reads these
 			// buffers.
 			Marshal.FreeCoTaskMem(nativeCredential.TargetName);
@@ -214,25 +201,21 @@ namespace Ixtelin.Daltevia.Common {
 				try {
 				}
 				finally {
-					IntPtr intPtr;
-					bool flag = CredManUtils.CredRead(key, CredManUtils.CRED_TYPE.GENERIC, 0, out intPtr);
+					IntPtr credentialPtr;
+					bool found = CredRead(key, CRED_TYPE.GENERIC, 0, out credentialPtr);
 					// The error code is captured straight after CredRead, before any other call
 					// can overwrite it.
 					int lastWin32Error = Marshal.GetLastWin32Error();
-					if (flag) {
+					if (found) {
 						// Disposing the handle calls CredFree on the buffer CredRead allocated;
 						// the blob string is copied out before that.
-						using (CredManUtils.CriticalCredentialHandle criticalCredentialHandle = new CredManUtils.CriticalCredentialHandle(intPtr)) {
-							CredManUtils.Credential credential = criticalCredentialHandle.GetCredential();
+						using (CriticalCredentialHandle criticalCredentialHandle = new CriticalCredentialHandle(credentialPtr)) {
+							Credential credential = criticalCredentialHandle.GetCredential();
 							result = true;
 							data = credential.CredentialBlob;
 						}
-					} else if (lastWin32Error != CredManUtils.WIN32ERROR_DATA_NOT_FOUND) {
-						CredManUtils._logger.Debug(CredManUtils._getString.Invoke(1152), new object[]{
-							MethodBase.GetCurrentMethod().Name,
-							lastWin32Error,
-							key
-						});
+					} else if (lastWin32Error != WIN32ERROR_DATA_NOT_FOUND) {
+						_logger.Debug(_getString(1152), MethodBase.GetCurrentMethod().Name, lastWin32Error, key);
 					}
 				}
 			}
@@ -245,7 +228,7 @@ namespace Ixtelin.Daltevia.Common {
 		/// </summary>
 		static CredManUtils() {
 			SmartAssembly.HouseOfCards.Strings.CreateGetStringDelegate(typeof(CredManUtils));
-			CredManUtils._logger = new Log4netLogger(MethodBase.GetCurrentMethod().DeclaringType);
+			_logger = new Log4netLogger(MethodBase.GetCurrentMethod().DeclaringType);
 		}
 
 		private const uint WIN32ERROR_DATA_NOT_FOUND = 1168u;
