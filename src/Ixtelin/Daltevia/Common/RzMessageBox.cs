@@ -130,8 +130,7 @@ namespace Ixtelin.Daltevia.Common
                     break;
             }
             
-            DialogResult result = DialogResult.None;
-            result = msgbox.ShowDialog();
+            DialogResult result = msgbox.ShowDialog();
 
             // OK, No, Cancel and None all collapse to false here.
             bool ok = (DialogResult.Yes == result);
