@@ -7,8 +7,8 @@ namespace Ixtelin.Daltevia.Common {
 		/// Runs the action synchronously on the control's owning thread and blocks until it
 		/// returns.
 		/// </summary>
-		public static void Invoke(this Control Control, Action Action) {
-			Control.Invoke(Action);
+		public static void Invoke(this Control control, Action action) {
+			control.Invoke(action);
 		}
 	}
 }

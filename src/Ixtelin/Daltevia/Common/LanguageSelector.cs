@@ -51,8 +51,8 @@ namespace Ixtelin.Daltevia.Common
             {
                 if (rKey != null)
                 {
-                    string[] n = rKey.GetValueNames();
-                    if (n.Contains(Strings.Language_ValueName_LCID))
+                    string[] valueNames = rKey.GetValueNames();
+                    if (valueNames.Contains(Strings.Language_ValueName_LCID))
                     {
                         // Whatever the stored value's registry type, it is compared as text. It
                         // must equal a LanguageCode exactly, so any spacing or formatting

@@ -23,28 +23,28 @@ namespace Ixtelin.Daltevia.Common
 
         public static void WriteAllText(string filename, string text)
         {
-            var filename2 = filename + getString(0x13d8);
-            File.WriteAllText(filename2, text);
+            var tempFilename = filename + getString(0x13d8);
+            File.WriteAllText(tempFilename, text);
             // Delete comes before Move because File.Move throws if the destination exists; between
             // these two calls no file exists under the target name.
             File.Delete(filename);
-            File.Move(filename2, filename);
+            File.Move(tempFilename, filename);
         }
 
         public static void WriteAllBytes(string filename, byte[] bytes)
         {
-            var filename2 = filename + getString(0x13d8);
-            File.WriteAllBytes(filename2, bytes);
+            var tempFilename = filename + getString(0x13d8);
+            File.WriteAllBytes(tempFilename, bytes);
             File.Delete(filename);
-            File.Move(filename2, filename);
+            File.Move(tempFilename, filename);
         }
 
         public static void WriteAllLines(string filename, IEnumerable<string> lines)
         {
-            var filename2 = filename + getString(0x13d8);
-            File.WriteAllLines(filename2, lines);
+            var tempFilename = filename + getString(0x13d8);
+            File.WriteAllLines(tempFilename, lines);
             File.Delete(filename);
-            File.Move(filename2, filename);
+            File.Move(tempFilename, filename);
         }
 
     }

@@ -306,8 +306,8 @@ namespace Ixtelin.Daltevia.Common
         {
             // If the call fails, this stays 0, so the result is "0" rather than an empty string.
             uint nVolumeSerialNumber = 0;
-            uint dummy1 = 0;
-            uint dummy2 = 0;
+            uint maximumComponentLength = 0;
+            uint fileSystemFlags = 0;
 
             // The buffer capacities of 256 are what the call is told the buffer sizes are.
             StringBuilder VolumeNameBuffer = new StringBuilder(256);
@@ -319,7 +319,7 @@ namespace Ixtelin.Daltevia.Common
             // Create the API call returns
             GetVolumeInformation(strDriveLetter, VolumeNameBuffer,
                 (uint)VolumeNameBuffer.Capacity, ref nVolumeSerialNumber,
-                ref dummy1, ref dummy2, FileSystemNameBuffer,
+                ref maximumComponentLength, ref fileSystemFlags, FileSystemNameBuffer,
                 (uint)FileSystemNameBuffer.Capacity);
 
             // Return the value
